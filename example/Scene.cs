@@ -88,7 +88,7 @@ public class Scene
 		for (int i = 0; i < 40; i++) {
 			GameObject tree = new GameObject("Tree");
 			tree.layer = 8;
-			tree.transform.position = new Vector3(0, -100, 0);
+			tree.transform.position = new Vector3(0, -100, 1000);
 			add<Collider>(tree);
 			add<Renderer>(tree);
 			s.trees.Add(add<MagicTree>(tree));

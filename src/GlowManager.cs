@@ -55,8 +55,8 @@ public class GlowManager : MonoBehaviour
 
 		// Reaching within 2 units counts as a hit and the next checkpoint is spread wider.
 		if (playerDistanceToCheckpoint < 2.0f) {
-			setNewCheckpoint();
 			checkpointsCompleted++;
+			setNewCheckpoint();
 			globals.incrementFireFlyStreak();
 
 			foreach (GameObject bug in bugs) {

@@ -117,9 +117,6 @@ public class Glowbug : MonoBehaviour {
 			
 			if(distance < 10) {
 				isHitched = true;
-				// Hitching sets guiding at once, so the waypoint count path is reached only after
-				// poke clears guiding.
-				isGuiding = true;
 				upDraft();
 				setRelativeGoal();
 			} else {

@@ -71,8 +71,9 @@ public class MagicTree : MonoBehaviour {
 		// Update target height
 		updateTargetHeight();
 		if(cut) {
-			// A cut tree always sinks, whatever its distance.
-			targetHeight = lowPoint;
+			// A cut tree always sinks, whatever its distance, and past its low point, which a plain
+			// lerp to it never crosses, so that it is replanted.
+			targetHeight = lowPoint * 2;
 		}
 
 
