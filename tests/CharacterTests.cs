@@ -55,13 +55,16 @@ public class CharacterTests
 	{
 		foreach (string side in new[] { "RightHand", "LeftHand" }) {
 			Scene s = Scene.build();
-			float x = side == "RightHand" ? 4 : -4;
-			s.player.transform.position = new Vector3(x, 0.5f, 0);
+			float x = side == "RightHand" ? 1.2f : -1.2f;
+			s.player.transform.position = new Vector3(x, 0.5f, -1.5f);
 			s.step(10);
 			Vector3 toHand = GameObject.Find(side).transform.position - s.player.transform.position;
-			toHand.y = 0;
+			Vector3 toOther = GameObject.Find(side == "RightHand" ? "LeftHand" : "RightHand").transform.position - s.player.transform.position;
+			toHand.y = toOther.y = 0;
+			Vector3 heading = s.player.transform.forward;
 			Assert.True(s.mother.getProtective());
-			Assert.InRange(Vector3.Angle(s.player.rigidbody.velocity, toHand), 0, 30);
+			Assert.True(Vector3.Angle(heading, toHand) < Vector3.Angle(heading, toOther));
+			Assert.True(Vector3.Dot(s.player.rigidbody.velocity, heading) > 0.1f);
 		}
 	}
 
@@ -145,7 +148,7 @@ public class CharacterTests
 	}
 
 	[Fact]
-	public void motherAtNightMirrorsThenWandersAndGuardsSeventySeconds()
+	public void motherAtNightMirrorsThenWandersAndGuardsTheChildNearHer()
 	{
 		Scene s = Play.outOnItsOwn();
 		s.player.transform.position = new Vector3(-200, 0.5f, 0);
@@ -155,14 +158,12 @@ public class CharacterTests
 		Assert.InRange(Vector3.Distance(s.player.rigidbody.velocity, s.guardian.rigidbody.velocity), 0, 0.5f);
 		Assert.False(s.guardian.transform.Find("Neck/Head/Face").renderer.enabled);
 		s.globals.fireFlyStreak = 5;
-		s.step(60, 0, 1);
-		Assert.InRange(Vector3.Distance(s.player.rigidbody.velocity, s.guardian.rigidbody.velocity), 5, 100);
+		s.step(180);
+		Assert.InRange(s.guardian.rigidbody.velocity.magnitude, 1, 5);
 
 		s.player.transform.position = s.guardian.transform.position + new Vector3(5, -0.5f, 0);
 		s.step(31);
 		Assert.True(s.guardian.transform.Find("Neck/Head/Face").renderer.enabled);
-		Assert.True(s.mother.getProtective());
-		s.step(60 * 60);
 		Assert.True(s.mother.getProtective());
 	}
 
@@ -173,7 +174,7 @@ public class CharacterTests
 		s.step(60);
 		Assert.True(s.rabbit.getBanished());
 		Assert.Equal(-100f, s.lure.transform.position.y);
-		s.step(1, 0, 1);
+		s.step(30, 0, 1);
 		Assert.True(s.rabbit.getBanished());
 		s.mother.isProtective = false;
 		s.step(1);

@@ -73,8 +73,9 @@ public class ForestTests
 	public void wateredTreeKeepsStanding()
 	{
 		Scene s = Play.outOnItsOwn();
+		s.player.transform.position = new Vector3(-300, 0.5f, 0);
 		s.step(600);
-		MagicTree tree = s.trees.Find(t => t.transform.position.y < -30);
+		MagicTree tree = s.trees.Find(t => t.playerDistance > t.radius + 1);
 		tree.water();
 		s.step(120);
 		Assert.InRange(tree.transform.position.y, -0.5f, 0);
@@ -166,6 +167,10 @@ public class ForestTests
 		float spread = s.glowManager.checkpointSpread;
 		int streak = s.globals.getFireFlyStreak();
 		Assert.Equal(spread, Play.flat(checkpoint, child), 1);
+		s.player.transform.position += new Vector3(0, 0, 5);
+		s.step(1);
+		child = s.player.transform.position;
+		checkpoint = s.glowManager.getCheckpoint();
 		Assert.Equal(Play.flat(child, mother), Play.flat(child, checkpoint) + Play.flat(checkpoint, mother), 1);
 
 		s.player.transform.position = new Vector3(checkpoint.x, 0.5f, checkpoint.z);
@@ -228,7 +233,7 @@ public class ForestTests
 		s.step(1);
 		GameObject other = (GameObject)Object.Instantiate(s.cube, new Vector3(50.8f, 50, 50), Quaternion.identity);
 		s.cube.transform.position = new Vector3(50, 50, 50);
-		s.player.transform.position = new Vector3(49, 50, 50);
+		s.player.transform.position = new Vector3(49.3f, 50, 50);
 		s.step(1);
 		Assert.Same(other.rigidbody, ((FixedJoint)s.cube.GetComponent(typeof(FixedJoint))).connectedBody);
 		s.cube.rigidbody.velocity = new Vector3(3, 0, 0);

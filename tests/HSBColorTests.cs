@@ -10,6 +10,8 @@ public class HSBColorTests
 		Assert.Equal(0.95f, blend.h, 4);
 		blend = HSBColor.Lerp(new HSBColor(0.9f, 1, 1, 1), new HSBColor(0.1f, 1, 1, 1), 0.75f);
 		Assert.Equal(0.05f, blend.h, 4);
+		blend = HSBColor.Lerp(new HSBColor(0.1f, 1, 1, 1), new HSBColor(0.9f, 1, 1, 1), 0.25f);
+		Assert.Equal(0.05f, blend.h, 4);
 	}
 
 	[Fact]

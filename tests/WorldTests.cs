@@ -24,7 +24,7 @@ public class WorldTests
 		Globals g = s.globals;
 		s.step(1, 0, 1);
 		Vector3 mother = s.guardian.transform.position;
-		s.player.transform.position = mother + new Vector3(60, 3, 80);
+		s.player.transform.position = mother + new Vector3(60, 30, 80);
 		s.step(1);
 		Assert.Equal(0.4f, g.stateComplete, 3);
 		Assert.Equal(0.2f, g.totalProgress, 3);
