@@ -150,10 +150,7 @@ public class CharacterTests
 	[Fact]
 	public void motherAtNightMirrorsThenWandersAndGuardsTheChildNearHer()
 	{
-		Scene s = Play.outOnItsOwn();
-		s.player.transform.position = new Vector3(-200, 0.5f, 0);
-		s.step(31);
-		Play.freeze(s, 2, 0);
+		Scene s = Play.atNight();
 		s.step(60, 0, 1);
 		Assert.InRange(Vector3.Distance(s.player.rigidbody.velocity, s.guardian.rigidbody.velocity), 0, 0.5f);
 		Assert.False(s.guardian.transform.Find("Neck/Head/Face").renderer.enabled);
@@ -254,11 +251,7 @@ public class CharacterTests
 	[Fact]
 	public void headTurnsToItsTargetWithinLimitsEasingATenth()
 	{
-		Scene s = Play.outOnItsOwn();
-		s.player.transform.position = new Vector3(-200, 0.5f, 0);
-		s.step(31);
-		Play.freeze(s, 2, 0);
-		s.step(1);
+		Scene s = Play.atNight();
 		Transform neck = s.guardian.transform.Find("Neck");
 		HeadFocus focus = neckOf(s.guardian);
 		Quaternion body = s.guardian.transform.rotation;

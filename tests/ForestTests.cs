@@ -5,17 +5,6 @@ using Xunit;
 // The forest's jobs: trees, grass, glowbugs, the bug light, the spawner and sticky things.
 public class ForestTests
 {
-	// A night before the sunrise, the child far from the mother so that she does not guard it.
-	static Scene night()
-	{
-		Scene s = Play.outOnItsOwn();
-		s.player.transform.position = new Vector3(-200, 0.5f, 0);
-		s.step(31);
-		Play.freeze(s, 2, 0);
-		s.step(1);
-		return s;
-	}
-
 	[Fact]
 	public void treesRiseWithinTheirRadiusOfTheChildAndSinkBeyond()
 	{
@@ -158,7 +147,7 @@ public class ForestTests
 	[Fact]
 	public void checkpointHitsWidenAndLiftStraysResetAndPoke()
 	{
-		Scene s = night();
+		Scene s = Play.atNight();
 		Glowbug bug = s.bugs[0];
 		bug.transform.position = s.player.transform.position + new Vector3(0, 2, 3);
 		s.step(1);
@@ -191,7 +180,7 @@ public class ForestTests
 	[Fact]
 	public void bugLightFollowsHitchedBugsAndGoesOutWithoutThem()
 	{
-		Scene s = night();
+		Scene s = Play.atNight();
 		Light light = s.bugLight.light;
 		s.step(1);
 		Assert.False(light.enabled);

@@ -15,6 +15,17 @@ static class Play
 		return s;
 	}
 
+	// A night before the sunrise, the child far from the mother so that she does not guard it.
+	public static Scene atNight()
+	{
+		Scene s = outOnItsOwn();
+		s.player.transform.position = new Vector3(-200, 0.5f, 0);
+		s.step(31);
+		freeze(s, 2, 0);
+		s.step(1);
+		return s;
+	}
+
 	// Holds the day at a state and its progress, as the game would have reached them.
 	public static void freeze(Scene s, int worldState, float stateComplete)
 	{
