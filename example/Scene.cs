@@ -8,15 +8,12 @@ using UnityEngine;
 /// </summary>
 public class Scene
 {
-	public const float frameTime = 1 / 60f;
-
 	public GameObject player, guardian, lure, mainCamera, stars, bugLight, cube;
 	public Globals globals;
 	public GlowManager glowManager;
 	public MagicChild child;
 	public MagicMother mother;
 	public MagicRabbit rabbit;
-	public PlayerCamera playerCamera;
 	public TreeFarm treeFarm;
 	public spawner spawner;
 	public List<MagicTree> trees = new List<MagicTree>();
@@ -60,7 +57,7 @@ public class Scene
 		s.mainCamera = new GameObject("Main Camera");
 		s.mainCamera.transform.position = new Vector3(0, 12, -30);
 		add<Camera>(s.mainCamera);
-		s.playerCamera = add<PlayerCamera>(s.mainCamera);
+		add<PlayerCamera>(s.mainCamera);
 		GameObject sun = new GameObject("Sun"), spots = new GameObject("Spots"), leaves = new GameObject("Leaves");
 		add<Light>(sun);
 		add<Light>(spots);
@@ -124,7 +121,7 @@ public class Scene
 	{
 		Engine.SetAxis("Horizontal", horizontal);
 		Engine.SetAxis("Vertical", vertical);
-		for (int i = 0; i < frames; i++) Engine.Step(frameTime);
+		for (int i = 0; i < frames; i++) Engine.Step(1 / 60f);
 	}
 
 	static T add<T>(GameObject o) where T : Component
