@@ -23,7 +23,9 @@ namespace UnityEngine
 		public bool enabled = true;
 		public bool isTrigger;
 
-		public Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
+		public Bounds bounds { get { return box(transform); } }
+
+		internal static Bounds box(Transform t) { return new Bounds(t.position, t.lossyScale); }
 
 		// The body this collider moves with: a Rigidbody on its object or on a parent.
 		internal Rigidbody attachedRigidbody
@@ -63,11 +65,12 @@ namespace UnityEngine
 	{
 		public bool enabled = true;
 
-		// True when its box lies at least partly inside the view of an enabled camera.
+		// True when its box, found as a collider's is, lies at least partly inside the view of an
+		// enabled camera.
 		public bool isVisible
 		{
 			get {
-				Bounds box = new Bounds(transform.position, transform.lossyScale);
+				Bounds box = Collider.box(transform);
 				foreach (GameObject o in Engine.objects) {
 					Camera cam = (Camera)o.GetComponent(typeof(Camera));
 					if (cam && cam.enabled && GeometryUtility.TestPlanesAABB(GeometryUtility.CalculateFrustumPlanes(cam), box))

@@ -97,7 +97,7 @@ namespace UnityEngine
 		static void physics(float dt)
 		{
 			List<Collider> colliders = new List<Collider>();
-			foreach (GameObject o in objects.ToArray()) {
+			foreach (GameObject o in objects) {
 				Rigidbody b = o.rigidbody;
 				if (b) {
 					b.velocity += b.force / b.mass * dt;
