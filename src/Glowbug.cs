@@ -65,9 +65,8 @@ public class Glowbug : MonoBehaviour {
 		// Flat fireflies
 		float theta = Random.Range(0, Mathf.PI * 2);
 		
-		// The y term is the player's height added to the player's position, so the spawn height is
-		// twice the player's y.
-		Vector3 direction = new Vector3(Mathf.Sin(theta) * respawnDistance, player.transform.position.y, Mathf.Cos(theta) * respawnDistance);
+		// No height offset, so the bug respawns level with the player.
+		Vector3 direction = new Vector3(Mathf.Sin(theta) * respawnDistance, 0, Mathf.Cos(theta) * respawnDistance);
 		transform.position = player.transform.position + direction;
 		setLocalGoal();
 	}
@@ -161,9 +160,8 @@ public class Glowbug : MonoBehaviour {
 		localGoal *= 5;
 		
 		localGoal += transform.position;
-		// Clamp runs from the player's height to 2.5, so the goal's y is clamped to an absolute
-		// height; if the player is above 2.5 Mathf.Clamp returns the lower bound.
-		localGoal.y = Mathf.Clamp(localGoal.y, player.transform.position.y, hoverRadius / 2);
+		// Keeps the goal between the player's height and half the hover radius above it.
+		localGoal.y = Mathf.Clamp(localGoal.y, player.transform.position.y, player.transform.position.y + hoverRadius / 2);
 	}
 	
 	/// <summary>
