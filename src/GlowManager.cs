@@ -66,8 +66,8 @@ public class GlowManager : MonoBehaviour
 		}
 		else if (playerDistanceToCheckpoint > (2.0f*checkpointSpread)) {
 			//using grand miss to prevent getting stuck, failing to pathfind
-			setNewCheckpoint();
 			checkpointsCompleted = 0;
+			setNewCheckpoint();
 
 			foreach (GameObject bug in bugs) {
 				if ((bug.GetComponent(typeof(Glowbug)) as Glowbug).getHitched())
