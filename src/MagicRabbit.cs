@@ -406,12 +406,12 @@ public class MagicRabbit : MonoBehaviour {
 	// Restore
 	public void restore () {
 		isBanished = false;
-		updatePlayerDistance();
 		// Reappears 100 units behind the player, at its starting height, out of view.
 		transform.position = (player.transform.position + player.transform.forward * -100);
 		Vector3 position = transform.position;
 		position.y = originalY;
 		transform.position = position;
+		updatePlayerDistance();
 		rigidbody.velocity = Vector3.zero;
 		rigidbody.angularVelocity = Vector3.zero;
 	}
