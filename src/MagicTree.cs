@@ -177,6 +177,9 @@ public class MagicTree : MonoBehaviour {
 		
 		// -- Slope -- //
 		
+		// Upright unless the slope below tilts it, so no old tilt is kept
+		transform.eulerAngles = Vector3.zero;
+		
 		// Un-slope
 		if (Random.value > 1f - Mathf.Sin (globals.getTotalProgress () * Mathf.PI) * 0.1f) {
 			scale = 6;
