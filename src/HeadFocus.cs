@@ -58,10 +58,10 @@ public class HeadFocus : MonoBehaviour {
 			next.y = ClampAngle(transform.localEulerAngles.y, -60, 60);
 			next.z = ClampAngle(transform.localEulerAngles.z, 0, 360);
 			
-			this.transform.localEulerAngles = smrint(ori, next, damping);
+			this.transform.localEulerAngles = smoothInterpolate(ori, next, damping);
 			
 		} else {
-			this.transform.localEulerAngles = smrint(ori, new Vector3(arbitX, arbitY, this.transform.localEulerAngles.z), damping);
+			this.transform.localEulerAngles = smoothInterpolate(ori, new Vector3(arbitX, arbitY, this.transform.localEulerAngles.z), damping);
 		}
 	}
 	
@@ -101,7 +101,7 @@ public class HeadFocus : MonoBehaviour {
 	/// Moves 1/steps of the way each call; with steps 10 a jump from 0 to 30 gives 3, then 5.7, and
 	/// so on.
 	/// </summary>
-	public virtual Vector3 smrint ( Vector3 start ,   Vector3 end ,   float steps  ){
+	public virtual Vector3 smoothInterpolate ( Vector3 start ,   Vector3 end ,   float steps  ){
 		float xi = normalizeAngle(start.x) + (normalizeAngle(end.x) - normalizeAngle(start.x)) / steps;
 		float yi = normalizeAngle(start.y) + (normalizeAngle(end.y) - normalizeAngle(start.y)) / steps;
 		float zi = normalizeAngle(start.z) + (normalizeAngle(end.z) - normalizeAngle(start.z)) / steps;
