@@ -24,7 +24,7 @@ public class BobbleHead : MonoBehaviour
 
 		zCounter += Time.deltaTime * baseWobble;
 		// zCounter is in degrees; with amount 45 the head swings between -45 and +45 around z.
-		float zAngle = Mathf.Sin(zCounter * 0.0174532925f) * amount; //convert to radians
+		float zAngle = Mathf.Sin(zCounter * Mathf.Deg2Rad) * amount; //convert to radians
 		Quaternion tempRot = transform.rotation;
 		Vector3 tempEuler = tempRot.eulerAngles;
 		tempEuler.z = zAngle;

@@ -54,8 +54,8 @@ public class HeadFocus : MonoBehaviour {
 			
 			Vector3 next;
 			// Pitch is held to ±15 and yaw to ±60 degrees around the parent.
-			next.x = ClampAngle(transform.localEulerAngles.x, -15, 15);
-			next.y = ClampAngle(transform.localEulerAngles.y, -60, 60);
+			next.x = ClampAngle(transform.localEulerAngles.x, xRange * -1, xRange);
+			next.y = ClampAngle(transform.localEulerAngles.y, yRange * -1, yRange);
 			next.z = ClampAngle(transform.localEulerAngles.z, 0, 360);
 			
 			this.transform.localEulerAngles = smoothInterpolate(ori, next, damping);
