@@ -39,17 +39,17 @@ public class MagicTree : MonoBehaviour {
 
 	public MagicTree () {
 		// Random phase in 0..9 so trees spread their distance checks across frames.
-		distanceUpdateOrder = (int) Mathf.Floor (Random.Range (0, distanceUpdateRate));
+		distanceUpdateOrder = Random.Range (0, distanceUpdateRate);
 	}
 
 	// Initialize
 	public void Start () {
 
 		// Modules
-		GameObject scoreKeeper = GameObject.Find ("TreeManager") as GameObject;
-		treeFarm = (TreeFarm) scoreKeeper.GetComponent (typeof(TreeFarm));
+		GameObject treeManager = GameObject.Find ("TreeManager");
+		treeFarm = (TreeFarm) treeManager.GetComponent (typeof(TreeFarm));
 
-		GameObject controller = GameObject.Find ("GameController") as GameObject;
+		GameObject controller = GameObject.Find ("GameController");
 		globals = (Globals) controller.GetComponent (typeof(Globals));
 		player = globals.getPlayer ();
 		guardian = globals.getGuardian ();
@@ -207,7 +207,7 @@ public class MagicTree : MonoBehaviour {
 		reset ();
 		
 		// Move assignment
-		float randomAngle = Random.Range ((float)0, Mathf.PI * 2f);
+		float randomAngle = Random.Range (0, Mathf.PI * 2f);
 		// Placed 1 to buffer units outside the new radius and at twice lowPoint, so it starts
 		// hidden and rises into place.
 		Vector3 moveAssignment = new Vector3 (
