@@ -432,12 +432,9 @@ public class Globals : MonoBehaviour
 		spotsShadowStrengthArray[2] = 0.3f;
 	}
 
-	public void blendLighting(object a, object b, object blend)
+	public void blendLighting(int from, int to, float amount)
 	{
 		// Indices must be 0 to 2 or the array lookups throw.
-		int from = System.Convert.ToInt32(a);
-		int to = System.Convert.ToInt32(b);
-		float amount = System.Convert.ToSingle(blend);
 		RenderSettings.fogColor = (
 		 HSBColor.Lerp(fogColorArray[from], 
 		  fogColorArray[to], amount)).ToColor();
