@@ -332,9 +332,9 @@ public class MagicRabbit : MonoBehaviour {
 		// units/s gives 10, so scale z 12 and offset z 3.
 		float speedIntensity = rigidbody.velocity.magnitude * 2f;
 		speedIntensity = Mathf.Clamp (speedIntensity, 1, 30);
-		float desiredCenter = speedIntensity + 2;
+		float desiredLength = speedIntensity + 2;
 		Vector3 scale = transform.Find ("Pruner").transform.localScale;
-		scale.z = desiredCenter;
+		scale.z = desiredLength;
 		transform.Find ("Pruner").transform.localScale = scale;
 		float desiredPosition = speedIntensity / 2f - 2;
 		Vector3 position = transform.Find ("Pruner").transform.localPosition;
@@ -367,16 +367,16 @@ public class MagicRabbit : MonoBehaviour {
 
 	// Check if player is facing me
 	public bool playerIsFacingMe () {
-		float dot = Vector3.Angle (playerDiffVector, player.transform.forward);
+		float angle = Vector3.Angle (playerDiffVector, player.transform.forward);
 		// True when the rabbit is within 90 degrees of the player's forward.
-		return (dot > 90 ? false : true);
+		return (angle > 90 ? false : true);
 	}
 
 	// Check if rabbit is facing player
 	public bool isFacingPlayer () {
-		float dot = Vector3.Angle (transform.forward, -1f * playerDiffVector);
+		float angle = Vector3.Angle (transform.forward, -1f * playerDiffVector);
 		// Narrower 80 degree cone for the rabbit facing the player.
-		return (dot > 80 ? false : true);
+		return (angle > 80 ? false : true);
 	}
 
 	//
