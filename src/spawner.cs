@@ -20,10 +20,10 @@ public class spawner : MonoBehaviour
 			GameObject newthing = (GameObject)Instantiate(thing, transform.position, transform.rotation);
 			// Each axis is drawn independently in [-range, range], so objects fill a cube centred
 			// on the world origin, not on the spawner; the instantiate position is overwritten.
-			newthing.transform.position = new Vector3(Random.Range(((-1) * range), range), Random.Range(((-1) * range), range), Random.Range(((-1) * range), range));
+			newthing.transform.position = new Vector3(Random.Range(-range, range), Random.Range(-range, range), Random.Range(-range, range));
 			// Requires the prefab to carry a Rigidbody; each velocity component is drawn from
 			// [-maxspeed, maxspeed].
-			newthing.rigidbody.velocity = new Vector3(Random.Range(((-1) * maxspeed), maxspeed), Random.Range(((-1) * maxspeed), maxspeed), Random.Range(((-1) * maxspeed), maxspeed));
+			newthing.rigidbody.velocity = new Vector3(Random.Range(-maxspeed, maxspeed), Random.Range(-maxspeed, maxspeed), Random.Range(-maxspeed, maxspeed));
 			i++;
 		}
 	}
