@@ -13,8 +13,8 @@ public class BugLight : MonoBehaviour
 
 	public void Start()
 	{
-		GameObject temp = GameObject.Find("GameController");
-		globals = (Globals)temp.GetComponent(typeof(Globals));
+		GameObject controller = GameObject.Find("GameController");
+		globals = (Globals)controller.GetComponent(typeof(Globals));
 	}
 
 	public void Update()

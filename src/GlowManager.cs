@@ -23,8 +23,8 @@ public class GlowManager : MonoBehaviour
 
 	public void Start()
 	{
-		GameObject tempGO = GameObject.Find("GameController");
-		globals = (Globals)tempGO.GetComponent(typeof(Globals));
+		GameObject controller = GameObject.Find("GameController");
+		globals = (Globals)controller.GetComponent(typeof(Globals));
 		player = globals.getPlayer();
 		guardian = globals.getGuardian();
 		setNewCheckpoint();
