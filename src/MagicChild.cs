@@ -42,18 +42,18 @@ public class MagicChild : MonoBehaviour {
 	
 	public virtual void  Update (){
 		// Movement
-		float tiltAroundZ = Input.GetAxis("Horizontal") * Time.deltaTime;
-		float tiltAroundX = Input.GetAxis("Vertical") * Time.deltaTime;
+		float turnInput = Input.GetAxis("Horizontal") * Time.deltaTime;
+		float walkInput = Input.GetAxis("Vertical") * Time.deltaTime;
 		
 		updateLooking();
 		
 		if(((MagicMother)guardian.GetComponent(typeof(MagicMother))).getProtective()) {
 			holdHands();
 		} else {
-			if(tiltAroundZ == 0)
+			if(turnInput == 0)
 				rigidbody.angularVelocity = Vector3.zero;
 			
-			if(tiltAroundX == 0) {
+			if(walkInput == 0) {
 				// Releasing forward input stops the child dead while boost refills at half its
 				// maximum per second.
 				rigidbody.velocity = Vector3.zero;
@@ -67,10 +67,10 @@ public class MagicChild : MonoBehaviour {
 			
 			boost = Mathf.Clamp(boost, 0, boostMax);
 			
-			if(tiltAroundX > 0)
-				rigidbody.AddForce(transform.forward * tiltAroundX * vForce);
+			if(walkInput > 0)
+				rigidbody.AddForce(transform.forward * walkInput * vForce);
 			else
-				rigidbody.AddForce(transform.forward * tiltAroundX * vForce / 2);
+				rigidbody.AddForce(transform.forward * walkInput * vForce / 2);
 			
 			// Near the mother the child cannot outpace her speed.
 			if(((MagicMother)guardian.GetComponent(typeof(MagicMother))).getPlayerDistance() < 15) {
@@ -81,7 +81,7 @@ public class MagicChild : MonoBehaviour {
 			}
 		}
 		
-		transform.Rotate(new Vector3(0, tiltAroundZ * hForce, 0));
+		transform.Rotate(new Vector3(0, turnInput * hForce, 0));
 	}
 	
 	public virtual void  updateMovementPenalties (){
